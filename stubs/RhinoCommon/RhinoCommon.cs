@@ -13,6 +13,8 @@ namespace Rhino
     public class RhinoDoc
     {
         public static RhinoDoc ActiveDoc { get; set; }
+
+        public DocObjects.Tables.ObjectTable Objects { get; } = new DocObjects.Tables.ObjectTable();
     }
 
     public static class RhinoApp
@@ -36,6 +38,9 @@ namespace Rhino
                 }
             }
             RhinoDoc.ActiveDoc = new RhinoDoc();
+            // One object for each name after the plug-in's path; every object counts as selected.
+            for (int i = 1; i < args.Length; i++)
+                RhinoDoc.ActiveDoc.Objects.m_objects.Add(new DocObjects.RhinoObject { Attributes = { Name = args[i] } });
             while (true)
             {
                 Console.Write("Command: ");
@@ -68,7 +73,7 @@ namespace Rhino.PlugIns
 
 namespace Rhino.Commands
 {
-    public enum Result { Success, Failure }
+    public enum Result { Success, Cancel, Failure }
 
     public enum RunMode { Interactive }
 
@@ -86,6 +91,53 @@ namespace Rhino.Commands
         public abstract string EnglishName { get; }
 
         protected internal abstract Result RunCommand(RhinoDoc doc, RunMode mode);
+    }
+}
+
+namespace Rhino.DocObjects
+{
+    public class ObjectAttributes
+    {
+        public string Name { get; set; }
+    }
+
+    public class RhinoObject
+    {
+        public ObjectAttributes Attributes { get; } = new ObjectAttributes();
+
+        public bool CommitChanges()
+        {
+            return true;
+        }
+    }
+}
+
+namespace Rhino.DocObjects.Tables
+{
+    public class ObjectTable
+    {
+        internal readonly List<RhinoObject> m_objects = new List<RhinoObject>();
+
+        public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips)
+        {
+            return m_objects;
+        }
+    }
+}
+
+namespace Rhino.Input
+{
+    public static class RhinoGet
+    {
+        public static Commands.Result GetString(string prompt, bool acceptNothing, ref string outputString)
+        {
+            Console.Write("{0}: ", prompt);
+            string text = Console.ReadLine();
+            if (string.IsNullOrEmpty(text))
+                return Commands.Result.Cancel;
+            outputString = text;
+            return Commands.Result.Success;
+        }
     }
 }
 
