@@ -16,11 +16,9 @@ public class Command_ToggleGumballSnap : Command
 
     public override string EnglishName { get { return "ToggleGumballSnap"; } }
 
-    /// <summary>
-    /// Libraries are loaded on every run, before the first compile needs them.
-    /// </summary>
     protected override Result RunCommand(RhinoDoc doc, RunMode mode)
     {
+        // Libraries are loaded on every run, before the first compile needs them.
         CompilerPlugin.LoadLibraries();
         
         // Compiles only once per command instance. A failed compile leaves this null, so the next
