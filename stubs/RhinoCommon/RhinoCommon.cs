@@ -148,7 +148,7 @@ namespace Rhino.Runtime
         static readonly ScriptEngine s_engine = Python.CreateEngine();
         static readonly ScriptScope s_scriptContext = Python.CreateModule(s_engine, "scriptcontext");
 
-        internal readonly ScriptScope Scope = s_engine.CreateScope();
+        internal readonly ScriptScope m_scope = s_engine.CreateScope();
 
         public static PythonScript Create()
         {
@@ -176,7 +176,7 @@ namespace Rhino.Runtime
 
         public void SetVariable(string name, object value)
         {
-            Scope.SetVariable(name, value);
+            m_scope.SetVariable(name, value);
         }
     }
 
@@ -191,7 +191,7 @@ namespace Rhino.Runtime
 
         public void Execute(PythonScript scriptInstance)
         {
-            m_code.Execute(scriptInstance.Scope);
+            m_code.Execute(scriptInstance.m_scope);
         }
     }
 }
