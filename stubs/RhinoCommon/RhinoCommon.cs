@@ -150,9 +150,14 @@ namespace Rhino.Runtime
 
         internal readonly ScriptScope m_scope = s_engine.CreateScope();
 
-        public static PythonScript Create()
+        // Lets the scripts import Rhino's namespaces from this assembly.
+        static PythonScript()
         {
             s_engine.Runtime.LoadAssembly(typeof(PythonScript).Assembly);
+        }
+
+        public static PythonScript Create()
+        {
             return new PythonScript();
         }
 
